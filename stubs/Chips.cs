@@ -266,14 +266,11 @@ namespace Nova.LCT.GigabitSystem.ChipMaker
             {
                 return null;
             }
-            lock (SpecialICData)
+            if (!SpecialICData.TryGetValue(chip.ChipCode, out var data))
             {
-                if (!SpecialICData.TryGetValue(chip.ChipCode, out var data))
-                {
-                    SpecialICData[chip.ChipCode] = data = new ChipSpecialICDataBase();
-                }
-                return data;
+                SpecialICData[chip.ChipCode] = data = new ChipSpecialICDataBase();
             }
+            return data;
         }
     }
 
