@@ -55,13 +55,18 @@ namespace Nova.LCT.GigabitSystem.Common
             var pos = 6;
             for (var i = 0; i < count; i++)
             {
-                if (pos + 2 > data.Length || pos + 2 + (data[pos] | data[pos + 1] << 8) * 2 > data.Length)
+                if (pos + 2 > data.Length)
                 {
                     return false;
                 }
                 var table = new byte[(data[pos] | data[pos + 1] << 8) * 2];
-                Array.Copy(data, pos + 2, table, 0, table.Length);
-                pos += 2 + table.Length;
+                pos += 2;
+                if (pos + table.Length > data.Length)
+                {
+                    return false;
+                }
+                Array.Copy(data, pos, table, 0, table.Length);
+                pos += table.Length;
                 cabinet.ModuleListInCabinet.Add(new IrRegularCabinetModuleItem { ModuleProperty = new LedModuleProperty { PointTableData = table } });
             }
             irCabinetProp = cabinet;

@@ -16,11 +16,12 @@ namespace Nova.LCT.GigabitSystem.Common
         /// <summary>The modules' point tables one after another, each cut or zero-padded to the module point count.</summary>
         public byte[] GetPointTable(IrRegularCabinetPointTableProperty pointProperty, bool isSupportLowLatency)
         {
-            var result = new byte[ModuleListInCabinet.Count * pointProperty.ModulePointCount * 2];
+            var moduleLength = pointProperty.ModulePointCount * 2;
+            var result = new byte[ModuleListInCabinet.Count * moduleLength];
             for (var i = 0; i < ModuleListInCabinet.Count; i++)
             {
                 var table = ModuleListInCabinet[i].ModuleProperty.PointTableData;
-                Array.Copy(table, 0, result, i * pointProperty.ModulePointCount * 2, Math.Min(table.Length, pointProperty.ModulePointCount * 2));
+                Array.Copy(table, 0, result, i * moduleLength, Math.Min(table.Length, moduleLength));
             }
             return result;
         }
