@@ -30,9 +30,9 @@ namespace ScanBoardFormatPainter
         private readonly bool _isSupportTBSGamma;
         private List<RegisterFormatInfo> _registerAddrs = new List<RegisterFormatInfo>();
         private bool _isSendXML;
-        public FormatPainter(bool isSupoortTBS)
+        public FormatPainter(bool isSupportTBS)
         {
-            _isSupportTBSGamma = isSupoortTBS;
+            _isSupportTBSGamma = isSupportTBS;
 
             InitRegisterAddr();
         }
@@ -135,10 +135,10 @@ namespace ScanBoardFormatPainter
         /// 计算帧数据长度
         /// </summary>
         /// <param name="data"></param>
-        /// <param name="date0202"></param>
+        /// <param name="data0202"></param>
         /// <param name="addr"></param>
         /// <returns></returns>
-        private int CalculateLenth(byte[] data, byte[] date0202, UInt32 addr)
+        private int CalculateLength(byte[] data, byte[] data0202, UInt32 addr)
         {
             var length = 4 * 1024; //default is 4KB
             if (data == null)
@@ -160,7 +160,7 @@ namespace ScanBoardFormatPainter
                         length = data[34] * (data[31] | data[32] << 8) * (data[13]) * 2;
                     break;
                 case 0x10000000:
-                    if (((date0202[49] >> 4) & 1) == 1)
+                    if (((data0202[49] >> 4) & 1) == 1)
                     {
                         length = 0x80;
                     }
@@ -178,7 +178,7 @@ namespace ScanBoardFormatPainter
         /// </summary>
         /// <param name="data"></param>
         /// <param name="item"></param>
-        private void TBSGammaCalculateLenth(byte[] data, RegisterFormatInfo item)
+        private void TBSGammaCalculateLength(byte[] data, RegisterFormatInfo item)
         {
             if (data == null)
             {
@@ -400,7 +400,7 @@ namespace ScanBoardFormatPainter
 
         #endregion
 
-        private void UpdataData(UInt32 address, byte[] data)
+        private void UpdateData(UInt32 address, byte[] data)
         {
             var info = _registerAddrs.Find(p => p.ScanboardAddr == address);
             if (info != null)
@@ -420,48 +420,48 @@ namespace ScanBoardFormatPainter
         {
             _isSendXML = false;
             var isTotalSuccess = true;
-            byte[] date0000 = null;
-            byte[] date0202 = null;
+            byte[] data0000 = null;
+            byte[] data0202 = null;
             for (var itemNum = 0; (_registerAddrs != null) && (itemNum < _registerAddrs.Count); itemNum++)
             {
                 if (_registerAddrs[itemNum].VariableLength)
                 {
-                    if (_registerAddrs[itemNum].ScanboardAddr == 0x04000000 && ((date0000[0x21] & 0x01) == 0x00))
+                    if (_registerAddrs[itemNum].ScanboardAddr == 0x04000000 && ((data0000[0x21] & 0x01) == 0x00))
                     {
                         continue;
                     }
-                    if (_registerAddrs[itemNum].ScanboardAddr == 0x04000000 && ((date0000[0x21] & 0x01) == 0x01))
+                    if (_registerAddrs[itemNum].ScanboardAddr == 0x04000000 && ((data0000[0x21] & 0x01) == 0x01))
                     {
-                        _registerAddrs[itemNum].Length = CalculateLenth(date0000, date0202, _registerAddrs[itemNum].ScanboardAddr);
+                        _registerAddrs[itemNum].Length = CalculateLength(data0000, data0202, _registerAddrs[itemNum].ScanboardAddr);
                         continue;
                     }
-                    _registerAddrs[itemNum].Length = CalculateLenth(date0000, date0202, _registerAddrs[itemNum].ScanboardAddr);
+                    _registerAddrs[itemNum].Length = CalculateLength(data0000, data0202, _registerAddrs[itemNum].ScanboardAddr);
                 }
-                if ((_registerAddrs[itemNum].ScanboardAddr == 0x02000800 || _registerAddrs[itemNum].ScanboardAddr == 0x10000800) && (((date0202[49] >> 4) & 1) != 1))
+                if ((_registerAddrs[itemNum].ScanboardAddr == 0x02000800 || _registerAddrs[itemNum].ScanboardAddr == 0x10000800) && (((data0202[49] >> 4) & 1) != 1))
                 {
                     continue;
                 }
-                else if (_registerAddrs[itemNum].ScanboardAddr == 0x03000800 && date0000[130] != 0 && date0000[130] != 2)
+                else if (_registerAddrs[itemNum].ScanboardAddr == 0x03000800 && data0000[130] != 0 && data0000[130] != 2)
                 {
                     continue;
                 }
-                else if (_registerAddrs[itemNum].ScanboardAddr.ToString("X").StartsWith("37") && (date0000[130] == 0 || date0000[130] == 2 || date0000[130] == 0xFF))
+                else if (_registerAddrs[itemNum].ScanboardAddr.ToString("X").StartsWith("37") && (data0000[130] == 0 || data0000[130] == 2 || data0000[130] == 0xFF))
                 {
                     continue;
                 }
                 else if (_registerAddrs[itemNum].VariableTypeInfo == VariableType.TBSCustomGamma)
                 {
                     //判断是否支持TBS芯片
-                    if (((date0202[40] >> 4) & 1) != 1)
+                    if (((data0202[40] >> 4) & 1) != 1)
                         continue;
                     //判断模式是否是自定义Gamma模式
-                    if ((date0000[0] != 0xFF) && (date0000[0] != 0xFE))
+                    if ((data0000[0] != 0xFF) && (data0000[0] != 0xFE))
                     {
                         continue;
                     }
-                    TBSGammaCalculateLenth(date0000, _registerAddrs[itemNum]);
+                    TBSGammaCalculateLength(data0000, _registerAddrs[itemNum]);
                 }
-                else if (_registerAddrs[itemNum].ScanboardAddr == 0x02800000 && (((date0202[43] >> 5) & 1) != 1))
+                else if (_registerAddrs[itemNum].ScanboardAddr == 0x02800000 && (((data0202[43] >> 5) & 1) != 1))
                 {
                     continue;
                 }
@@ -480,11 +480,11 @@ namespace ScanBoardFormatPainter
                 }
                 if (_registerAddrs[itemNum].ScanboardAddr == 0x02000000)
                 {
-                    date0000 = _registerAddrs[itemNum].Data;
+                    data0000 = _registerAddrs[itemNum].Data;
                 }
                 if (_registerAddrs[itemNum].ScanboardAddr == 0x02000200)
                 {
-                    date0202 = _registerAddrs[itemNum].Data;
+                    data0202 = _registerAddrs[itemNum].Data;
                 }
             }
             return isTotalSuccess;
@@ -638,8 +638,8 @@ namespace ScanBoardFormatPainter
                 {
                     var length = ((ILSChipParamRegistor)scanProp.ChipPropey).ReadPMDataLen;
                     var addr = ((ILSChipParamRegistor)scanProp.ChipPropey).ReadPMDataRegisterAddr;
-                    var data1000Addr = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, addr, string.Empty, length, 1000, 5);
-                    if (data1000Addr == null)
+                    var registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, addr, string.Empty, length, 1000, 5);
+                    if (registerData == null)
                     {
                         _isSendXML = true;
                     }
@@ -648,40 +648,40 @@ namespace ScanBoardFormatPainter
                         var lsChip = scanProp.ChipPropey as ILSChipParamRegistor;
                         if (lsChip != null)
                         {
-                            this.UpdataData(addr, data1000Addr);
-                            lsChip.FromLSChipPMDataBytes(data1000Addr, scanProp.StandardLedModuleProp.DecType);
+                            this.UpdateData(addr, registerData);
+                            lsChip.FromLSChipPMDataBytes(registerData, scanProp.StandardLedModuleProp.DecType);
                             lsChip.RefreshScanBoardProperty(ref scanProp);
                         }
                     }
 
-                    data1000Addr = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x13000000, string.Empty, 2048, 1000, 5);
-                    if (data1000Addr == null)
+                    registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x13000000, string.Empty, 2048, 1000, 5);
+                    if (registerData == null)
                     {
                         _isSendXML = true;
                     }
                     else
                     {
-                        UpdataData(0x13000000, data1000Addr);
+                        UpdateData(0x13000000, registerData);
                     }
 
-                    data1000Addr = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x11000000, string.Empty, 2048, 1000, 5);
-                    if (data1000Addr == null)
+                    registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x11000000, string.Empty, 2048, 1000, 5);
+                    if (registerData == null)
                     {
                         _isSendXML = true;
                     }
                     else
                     {
-                        UpdataData(0x11000000, data1000Addr);
+                        UpdateData(0x11000000, registerData);
                     }
 
-                    data1000Addr = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0xF000000, string.Empty, 4096, 1000, 5);
-                    if (data1000Addr == null)
+                    registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0xF000000, string.Empty, 4096, 1000, 5);
+                    if (registerData == null)
                     {
                         _isSendXML = true;
                     }
                     else
                     {
-                        UpdataData(0x0F000000, data1000Addr);
+                        UpdateData(0x0F000000, registerData);
 
                         _registerAddrs.Remove(_registerAddrs.Find(a => a.ScanboardAddr == 0x0F000200));
                         _registerAddrs.Remove(_registerAddrs.Find(a => a.ScanboardAddr == 0x0F000300));
@@ -747,7 +747,7 @@ namespace ScanBoardFormatPainter
                     var cabinetData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x04000000, string.Empty, cabinetLength, timeout, timeoutMultiple);
                     if (cabinetData != null)
                     {
-                        this.UpdataData(0x04000000, cabinetData);
+                        this.UpdateData(0x04000000, cabinetData);
                     }
                     else
                     {
@@ -798,7 +798,7 @@ namespace ScanBoardFormatPainter
                 }
 
                 //IC数据组消隐优化
-                byte blankOptimizaionLevel = 0;
+                byte blankOptimizationLevel = 0;
                 registerItem = _registerAddrs.Find(c => c.ScanboardAddr == 0x0E000000);
                 if (registerItem == null || registerItem.Data == null)
                 {
@@ -808,7 +808,7 @@ namespace ScanBoardFormatPainter
                 {
                     if (scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_ICN2038S || scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_SM16237)
                     {
-                        blankOptimizaionLevel = registerItem.Data[0x1c];
+                        blankOptimizationLevel = registerItem.Data[0x1c];
                     }
                     else if (scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_MY9862A
                         || scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_MY9868A
@@ -816,9 +816,9 @@ namespace ScanBoardFormatPainter
                         || scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_SM16227
                         || scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_ICN2038A)
                     {
-                        blankOptimizaionLevel = registerItem.Data[0x14];
+                        blankOptimizationLevel = registerItem.Data[0x14];
                     }
-                    scanProp.BlankOptimizationLevel = (byte)(blankOptimizaionLevel / 4);
+                    scanProp.BlankOptimizationLevel = (byte)(blankOptimizationLevel / 4);
                 }
 
                 registerItem = _registerAddrs.Find(c => c.ScanboardAddr == 0x05000000);
@@ -903,12 +903,12 @@ namespace ScanBoardFormatPainter
                 else
                 {
                     var x = registerItem.Data[0x16B];
-                    var x1 = (x & 0x70) >> 4;
-                    var x2 = (x & 0x0C) >> 2;
-                    var x3 = (x & 0x03);
-                    scanProp.IsStartDoubleLock = x1 == 0x05;
-                    scanProp.CurrentPosition = x2;
-                    scanProp.CurrentPhase = x3;
+                    var doubleLock = (x & 0x70) >> 4;
+                    var position = (x & 0x0C) >> 2;
+                    var phase = (x & 0x03);
+                    scanProp.IsStartDoubleLock = doubleLock == 0x05;
+                    scanProp.CurrentPosition = position;
+                    scanProp.CurrentPhase = phase;
 
                     x = registerItem.Data[0x16A];
                     if (scanProp.ChipPropey is ChipICN2038SExtendProperty)
@@ -1259,18 +1259,18 @@ namespace ScanBoardFormatPainter
             return this._isSendXML;
         }
 
-        public void UpdateIrRegularDataGroupOutputInfo(byte[] pointTable, byte[] groupSwapInfo)
+        public void UpdateIrRegularDataGroupOutputInfo(byte[] dataGroupOutputInfo, byte[] groupSwapInfo)
         {
             var data = this._registerAddrs.Find(p => p.ScanboardAddr == 0x28000000);
             if (data != null)
             {
-                var registerConfigDate = new byte[0x100];
-                Array.Copy(pointTable, 0, registerConfigDate, 0, pointTable.Length);
+                var registerConfigData = new byte[0x100];
+                Array.Copy(dataGroupOutputInfo, 0, registerConfigData, 0, dataGroupOutputInfo.Length);
                 if (groupSwapInfo != null && groupSwapInfo.Length > 32)
                 {
-                    Array.Copy(groupSwapInfo, 32, registerConfigDate, 0x80, groupSwapInfo.Length - 32);
+                    Array.Copy(groupSwapInfo, 32, registerConfigData, 0x80, groupSwapInfo.Length - 32);
                 }
-                data.Data = registerConfigDate;
+                data.Data = registerConfigData;
                 data.Length = 0x100;
             }
         }

@@ -14,11 +14,11 @@ namespace ScanBoardFormatPainter
         private readonly ILCTServerBaseProxy _serverProxy;
         private readonly ScanBoardPositionNew _scanPos;
 
-        public ScannerReaderOperate(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanPos, bool isSupoortTBS)
+        public ScannerReaderOperate(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanPos, bool isSupportTBS)
         {
             _serverProxy = serverProxy;
             _scanPos = scanPos;
-            _formatPainter = new FormatPainter(isSupoortTBS);
+            _formatPainter = new FormatPainter(isSupportTBS);
         }
 
         public void ReadScanBorad(out ScanBoardProperty scanProp, out Mode.ReadResult res)
@@ -31,7 +31,7 @@ namespace ScanBoardFormatPainter
             }
         }
 
-        private bool DetectIrregualarIsValid(ScanBoardProperty scanProp)
+        private bool DetectIrregularIsValid(ScanBoardProperty scanProp)
         {
             return scanProp.IrCabinetProp != null && scanProp.IrCabinetProp.ModuleListInCabinet != null &&
                    scanProp.IrCabinetProp.ModuleListInCabinet.Count > 0;
@@ -41,7 +41,7 @@ namespace ScanBoardFormatPainter
         {
             if (scanProp.IsIrRegular) //异形屏点表与汇总信息生成
             {
-                if (DetectIrregualarIsValid(scanProp) && scanProp.CommonIrCabinetMode == 0
+                if (DetectIrregularIsValid(scanProp) && scanProp.CommonIrCabinetMode == 0
                     && scanProp.IrCabinetProp.Width >= 0
                     && scanProp.IrCabinetProp.Height >= 0)
                 {
@@ -96,9 +96,9 @@ namespace ScanBoardFormatPainter
             _formatPainter.UpdatePointTable(pointTable);
         }
 
-        public void UpdateIrRegularDataGroupOutputInfo(byte[] pointTable, byte[] groupSwapInfo)
+        public void UpdateIrRegularDataGroupOutputInfo(byte[] dataGroupOutputInfo, byte[] groupSwapInfo)
         {
-            _formatPainter.UpdateIrRegularDataGroupOutputInfo(pointTable, groupSwapInfo);
+            _formatPainter.UpdateIrRegularDataGroupOutputInfo(dataGroupOutputInfo, groupSwapInfo);
         }
 
         public byte[] GetBin()
