@@ -386,7 +386,7 @@ namespace ScanBoardFormatPainter
         #region ByteProcessingData
         private float RestoreByteArray(byte[] array, int offset)
         {
-            float data = float.Parse(array[offset].ToString());
+            float data = array[offset];
             int data2 = array[offset + 1];
             return data + Convert.ToSingle(data2.ToString().PadLeft(2, '0').Substring(0, 2)) / 100;
         }
@@ -579,51 +579,51 @@ namespace ScanBoardFormatPainter
                     {
                         res = ReadResult.ParmError;
                     }
-                    else if (scanProp != null && scanProp.ChipPropey is ChipGW6808ExtendProperty)
+                    else if (scanProp != null && scanProp.ChipPropey is ChipGW6808ExtendProperty gw6808)
                     {
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue1 = registerItem.Data[0];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue2 = registerItem.Data[1];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue3 = registerItem.Data[2];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue4 = registerItem.Data[3];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue5 = registerItem.Data[4];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue6 = registerItem.Data[5];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue7 = registerItem.Data[6];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue8 = registerItem.Data[7];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue9 = registerItem.Data[8];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue10 = registerItem.Data[9];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue11 = registerItem.Data[10];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue12 = registerItem.Data[11];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue13 = registerItem.Data[12];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue14 = registerItem.Data[13];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue15 = registerItem.Data[14];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue16 = registerItem.Data[15];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue17 = registerItem.Data[16];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue18 = registerItem.Data[17];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue19 = registerItem.Data[18];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue20 = registerItem.Data[19];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue21 = registerItem.Data[20];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue22 = registerItem.Data[21];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue23 = registerItem.Data[22];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue24 = registerItem.Data[23];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue25 = registerItem.Data[24];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue26 = registerItem.Data[25];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue27 = registerItem.Data[26];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue28 = registerItem.Data[27];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue29 = registerItem.Data[28];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue30 = registerItem.Data[29];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue31 = registerItem.Data[30];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigValue32 = registerItem.Data[31];
-                        (scanProp.ChipPropey as ChipGW6808ExtendProperty).ConfigArray = registerItem.Data;
+                        gw6808.ConfigValue1 = registerItem.Data[0];
+                        gw6808.ConfigValue2 = registerItem.Data[1];
+                        gw6808.ConfigValue3 = registerItem.Data[2];
+                        gw6808.ConfigValue4 = registerItem.Data[3];
+                        gw6808.ConfigValue5 = registerItem.Data[4];
+                        gw6808.ConfigValue6 = registerItem.Data[5];
+                        gw6808.ConfigValue7 = registerItem.Data[6];
+                        gw6808.ConfigValue8 = registerItem.Data[7];
+                        gw6808.ConfigValue9 = registerItem.Data[8];
+                        gw6808.ConfigValue10 = registerItem.Data[9];
+                        gw6808.ConfigValue11 = registerItem.Data[10];
+                        gw6808.ConfigValue12 = registerItem.Data[11];
+                        gw6808.ConfigValue13 = registerItem.Data[12];
+                        gw6808.ConfigValue14 = registerItem.Data[13];
+                        gw6808.ConfigValue15 = registerItem.Data[14];
+                        gw6808.ConfigValue16 = registerItem.Data[15];
+                        gw6808.ConfigValue17 = registerItem.Data[16];
+                        gw6808.ConfigValue18 = registerItem.Data[17];
+                        gw6808.ConfigValue19 = registerItem.Data[18];
+                        gw6808.ConfigValue20 = registerItem.Data[19];
+                        gw6808.ConfigValue21 = registerItem.Data[20];
+                        gw6808.ConfigValue22 = registerItem.Data[21];
+                        gw6808.ConfigValue23 = registerItem.Data[22];
+                        gw6808.ConfigValue24 = registerItem.Data[23];
+                        gw6808.ConfigValue25 = registerItem.Data[24];
+                        gw6808.ConfigValue26 = registerItem.Data[25];
+                        gw6808.ConfigValue27 = registerItem.Data[26];
+                        gw6808.ConfigValue28 = registerItem.Data[27];
+                        gw6808.ConfigValue29 = registerItem.Data[28];
+                        gw6808.ConfigValue30 = registerItem.Data[29];
+                        gw6808.ConfigValue31 = registerItem.Data[30];
+                        gw6808.ConfigValue32 = registerItem.Data[31];
+                        gw6808.ConfigArray = registerItem.Data;
                     }
                 }
-                else if (scanProp.ChipPropey is ISpecialGroupRegistor)
+                else if (scanProp.ChipPropey is ISpecialGroupRegistor specialGroupChip)
                 {
-                    var length = ((ISpecialGroupRegistor)scanProp.ChipPropey).SpecialDataLen;
+                    var length = specialGroupChip.SpecialDataLen;
                     if (scanProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_MBI5850)
                     {
                         length = 48 + scanProp.ICNumber * 4 + 4;
                     }
-                    var slaveAddr = ((ISpecialGroupRegistor)scanProp.ChipPropey).SpecialRegisterAddr;
+                    var slaveAddr = specialGroupChip.SpecialRegisterAddr;
                     var dataByte = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, slaveAddr, string.Empty, length, 1000, 5);
                     if (dataByte == null)
                     {
@@ -634,10 +634,10 @@ namespace ScanBoardFormatPainter
                         SetSpecialRegistor(scanProp, dataByte);
                     }
                 }
-                else if (scanProp.ChipPropey is ILSChipParamRegistor)
+                else if (scanProp.ChipPropey is ILSChipParamRegistor lsChip)
                 {
-                    var length = ((ILSChipParamRegistor)scanProp.ChipPropey).ReadPMDataLen;
-                    var addr = ((ILSChipParamRegistor)scanProp.ChipPropey).ReadPMDataRegisterAddr;
+                    var length = lsChip.ReadPMDataLen;
+                    var addr = lsChip.ReadPMDataRegisterAddr;
                     var registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, addr, string.Empty, length, 1000, 5);
                     if (registerData == null)
                     {
@@ -645,13 +645,9 @@ namespace ScanBoardFormatPainter
                     }
                     else
                     {
-                        var lsChip = scanProp.ChipPropey as ILSChipParamRegistor;
-                        if (lsChip != null)
-                        {
-                            this.UpdateData(addr, registerData);
-                            lsChip.FromLSChipPMDataBytes(registerData, scanProp.StandardLedModuleProp.DecType);
-                            lsChip.RefreshScanBoardProperty(ref scanProp);
-                        }
+                        this.UpdateData(addr, registerData);
+                        lsChip.FromLSChipPMDataBytes(registerData, scanProp.StandardLedModuleProp.DecType);
+                        lsChip.RefreshScanBoardProperty(ref scanProp);
                     }
 
                     registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x13000000, string.Empty, 2048, 1000, 5);
@@ -689,10 +685,10 @@ namespace ScanBoardFormatPainter
                     }
                 }
                 // 解析解码芯片特殊参数
-                if (scanProp.DecodeChipParamExtendProp is IDecodeChipSpecialRegistor)
+                if (scanProp.DecodeChipParamExtendProp is IDecodeChipSpecialRegistor decodeChip)
                 {
-                    var length = ((IDecodeChipSpecialRegistor)scanProp.DecodeChipParamExtendProp).SpecialDataLen;
-                    var slaveAddr = ((IDecodeChipSpecialRegistor)scanProp.DecodeChipParamExtendProp).SpecialRegisterAddr;
+                    var length = decodeChip.SpecialDataLen;
+                    var slaveAddr = decodeChip.SpecialRegisterAddr;
                     var tempData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, slaveAddr, string.Empty, length, 1000, 5);
                     if (tempData == null)
                     {
@@ -700,7 +696,7 @@ namespace ScanBoardFormatPainter
                     }
                     else
                     {
-                        ((IDecodeChipSpecialRegistor)scanProp.DecodeChipParamExtendProp).FromDecodeChipSpecialGroupBytes(tempData);
+                        decodeChip.FromDecodeChipSpecialGroupBytes(tempData);
                     }
                 }
 
@@ -911,9 +907,9 @@ namespace ScanBoardFormatPainter
                     scanProp.CurrentPhase = phase;
 
                     x = registerItem.Data[0x16A];
-                    if (scanProp.ChipPropey is ChipICN2038SExtendProperty)
+                    if (scanProp.ChipPropey is ChipICN2038SExtendProperty icn2038sChip)
                     {
-                        (scanProp.ChipPropey as ChipICN2038SExtendProperty).RDelayTime = x;
+                        icn2038sChip.RDelayTime = x;
                     }
                 }
 
@@ -982,16 +978,16 @@ namespace ScanBoardFormatPainter
                     }
                 }
 
-                if (scanProp.ChipAutoAdjustRefreshRateParam != null && scanProp.ChipAutoAdjustRefreshRateParam is IChipAutoAdjustRefreshRateConfig)
+                if (scanProp.ChipAutoAdjustRefreshRateParam is IChipAutoAdjustRefreshRateConfig autoAdjustConfig)
                 {
                     var tempData = MarsDataSend.ReceiveCommandByScanner(serverProxy,
-                        scanPos, (scanProp.ChipAutoAdjustRefreshRateParam as IChipAutoAdjustRefreshRateConfig).AutoAdjustParamAddress,
+                        scanPos, autoAdjustConfig.AutoAdjustParamAddress,
                         string.Empty,
-                        (scanProp.ChipAutoAdjustRefreshRateParam as IChipAutoAdjustRefreshRateConfig).AutoAdjustParamDataLen, 1000, 5);
+                        autoAdjustConfig.AutoAdjustParamDataLen, 1000, 5);
 
-                    if (tempData != null && (scanProp.ChipAutoAdjustRefreshRateParam != null && scanProp.ChipAutoAdjustRefreshRateParam is IChipAutoAdjustRefreshRateConfig))
+                    if (tempData != null)
                     {
-                        (scanProp.ChipAutoAdjustRefreshRateParam as IChipAutoAdjustRefreshRateConfig).FromAutoAdjustParamBytes(tempData);
+                        autoAdjustConfig.FromAutoAdjustParamBytes(tempData);
                     }
                 }
 

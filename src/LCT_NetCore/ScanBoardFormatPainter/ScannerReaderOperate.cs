@@ -103,8 +103,7 @@ namespace ScanBoardFormatPainter
 
         public byte[] GetBin()
         {
-            var tempRegisterFormatLsit = _formatPainter.GetBinListData();
-            return GetScannerBinData(tempRegisterFormatLsit);
+            return GetScannerBinData(_formatPainter.GetBinListData());
         }
 
         private byte[] GetScannerBinData(List<Mode.RegisterFormatInfo> items)
@@ -127,9 +126,7 @@ namespace ScanBoardFormatPainter
                 }
             }
 
-            var result = reg.ToArray();
-
-            var bin = result;
+            var bin = reg.ToArray();
             var len = bin.Length;
             bin[4] = (byte)(len);
             bin[5] = (byte)(len >> 8);
