@@ -553,7 +553,7 @@ namespace ScanBoardFormatPainter
                     }
                 }
 
-                registerItem = _registerAddrs.Find(c => c.ScanboardAddr == 0x1b000000);
+                registerItem = _registerAddrs.Find(c => c.ScanboardAddr == 0x1B000000);
                 if (registerItem == null || registerItem.Data == null || registerItem.Data.Length < 0x400)
                 {
                     res = ReadResult.ParmError;
@@ -670,7 +670,7 @@ namespace ScanBoardFormatPainter
                         UpdateData(0x11000000, registerData);
                     }
 
-                    registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0xF000000, string.Empty, 4096, 1000, 5);
+                    registerData = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanPos, 0x0F000000, string.Empty, 4096, 1000, 5);
                     if (registerData == null)
                     {
                         _isSendXML = true;
